@@ -177,6 +177,7 @@ namespace Agilent.B1500.Session
 
 				//create the remoting channel
 				IDictionary properties = new Hashtable();
+				properties["portName"] = Guid.NewGuid().ToString();
 				channel = new IpcChannel(properties, null, sinkProvider);
 
 				//register the remoting channel

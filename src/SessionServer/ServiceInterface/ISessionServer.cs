@@ -1,0 +1,9 @@
+namespace Agilent.B1500.Session.ServiceInterface
+{
+	/// <summary>
+	/// The interface implemented by the session server.
+	/// </summary>
+	public interface ISessionServer
+	{
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Runtime.Remoting;
+using System.Security.Principal;
+using Xunit;
+
+using Agilent.B1500.Security;
+using Agilent.B1500.Session.ServiceInterface;
+
+namespace Agilent.B1500.Session.Tests
+{
+	public class SessionServerTests
+	{
+		readonly Recorder recorder = new Recorder().Register();
+		readonly SessionServer server = new SessionServer();
+
+		public SessionServerTests()
+		{
+			SessionServer.LoggedOff.Reset();
+		}
+
+		[Fact]
+		public void LogsOnByPasswordThenByIdentityAfterLogoff()
+		{
+			int cookie = server.Logon("operator", "b1500");
+			Assert.NotNull(server.GetServiceEntry(cookie));
+			server.Logoff(cookie);
+
+			cookie = server.Logon(new StaIdentity(WindowsIdentity.GetCurrent()));
+			Assert.Same(recorder, server.GetServiceEntry(cookie).WorkspaceServiceProvider);
+			server.Logoff(cookie);
+		}
+
+		[Fact]
+		public void OneSessionAtATimeAndOnlyItsCookie()
+		{
+			int cookie = server.Logon("operator", "b1500");
+			Assert.Throws<TooManyLogonException>(() => server.Logon(new StaIdentity(WindowsIdentity.GetCurrent())));
+			Assert.Throws<ArgumentException>(() => server.GetServiceEntry(cookie + 1));
+			Assert.Throws<ArgumentException>(() => server.Logoff(cookie + 1));
+			server.Logoff(cookie);
+		}
+
+		[Fact]
+		public void LogoffClosesTheWorkspaceReleasesTheMessageboxAndFreesTheServer()
+		{
+			server.Logoff(server.Logon("operator", "b1500"));
+
+			Assert.Equal("CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
+			Assert.True(SessionServer.LoggedOff.WaitOne(0));
+			server.Logoff(server.Logon("operator", "b1500"));
+		}
+
+		[Fact]
+		public void RefusedLogonsLeaveTheServerFree()
+		{
+			Assert.Throws<UnauthorizedAccessException>(() => server.Logon("operator", "wrong"));
+			Assert.Throws<UnauthorizedAccessException>(() => server.Logon(new StaIdentity(new GenericIdentity(""))));
+			server.Logoff(server.Logon("operator", "b1500"));
+		}
+
+		[Fact]
+		public void DisconnectedServiceEntryDropsTheSession()
+		{
+			int cookie = server.Logon("operator", "b1500");
+			RemotingServices.Disconnect((MarshalByRefObject)server.GetServiceEntry(cookie));
+
+			Assert.True(SessionServer.LoggedOff.WaitOne(0));
+			Assert.Equal("CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
+			server.Logoff(server.Logon("operator", "b1500"));
+		}
+
+		[Fact]
+		public void FirstRegistrationStandsUntilCleared()
+		{
+			int cookie = server.Logon("operator", "b1500");
+			IServiceEntry entry = server.GetServiceEntry(cookie);
+			ServiceEntry.InitWorkspaceServiceProvider(new Recorder());
+			Assert.Same(recorder, entry.WorkspaceServiceProvider);
+
+			ServiceEntry.ClearServiceEntry();
+			Assert.Null(entry.WorkspaceServiceProvider);
+			server.Logoff(cookie);
+		}
+	}
+}
