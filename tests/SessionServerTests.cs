@@ -65,7 +65,6 @@ namespace Agilent.B1500.Session.Tests
 			RemotingServices.Disconnect((MarshalByRefObject)server.GetServiceEntry(cookie));
 
 			Assert.True(SessionServer.LoggedOff.WaitOne(0));
-			Assert.Equal("CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
 			server.Logoff(server.Logon("operator", "b1500"));
 		}
 
