@@ -19,6 +19,8 @@ namespace Agilent.B1500.Session.Tests
 	{
 		public string Log { get; private set; } = "";
 
+		public Exception Failure { get; set; }
+
 		public IWorkspaceManagement WorkspaceManagement
 		{
 			get { return this; }
@@ -27,6 +29,10 @@ namespace Agilent.B1500.Session.Tests
 		public void CloseCurrentWorkspace()
 		{
 			Log += "CloseCurrentWorkspace;";
+			if (Failure != null)
+			{
+				throw Failure;
+			}
 		}
 
 		public void ReleaseMessagebox()

@@ -47,6 +47,9 @@ namespace Agilent.B1500.Session.Tests
 
 			Assert.Equal("CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
 			Assert.True(SessionServer.LoggedOff.WaitOne(0));
+			recorder.Failure = new InvalidOperationException();
+			Assert.Throws<InvalidOperationException>(() => server.Logoff(server.Logon("operator", "b1500")));
+			recorder.Failure = null;
 			server.Logoff(server.Logon("operator", "b1500"));
 		}
 

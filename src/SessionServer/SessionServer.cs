@@ -252,26 +252,31 @@ namespace Agilent.B1500.Session
 			{
 				if (serviceEntry != null)
 				{
-					IWorkspaceServiceProvider workspace = serviceEntry.WorkspaceServiceProvider;
-					if (workspace != null)
+					try
 					{
-						workspace.WorkspaceManagement.CloseCurrentWorkspace();
-					}
+						IWorkspaceServiceProvider workspace = serviceEntry.WorkspaceServiceProvider;
+						if (workspace != null)
+						{
+							workspace.WorkspaceManagement.CloseCurrentWorkspace();
+						}
 
-					IDialogboxServiceProvider dialogbox = serviceEntry.DialogboxServiceProvider;
-					if (dialogbox != null)
+						IDialogboxServiceProvider dialogbox = serviceEntry.DialogboxServiceProvider;
+						if (dialogbox != null)
+						{
+							dialogbox.ReleaseMessagebox();
+						}
+					}
+					finally
 					{
-						dialogbox.ReleaseMessagebox();
+						certification.Logoff();
+						certification = null;
+						serviceEntry = null;
+
+						controller.Stop();
+						controller = null;
+
+						loggedOff.Set();
 					}
-
-					certification.Logoff();
-					certification = null;
-					serviceEntry = null;
-
-					controller.Stop();
-					controller = null;
-
-					loggedOff.Set();
 				}
 			}
 		}
