@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Remoting;
 using System.Security.Principal;
+using System.Threading;
 using Xunit;
 
 using Agilent.B1500.Security;
@@ -8,14 +9,22 @@ using Agilent.B1500.Session.ServiceInterface;
 
 namespace Agilent.B1500.Session.Tests
 {
-	public class SessionServerTests
+	public class SessionServerTests : IDisposable
 	{
 		readonly Recorder recorder = new Recorder().Register();
 		readonly SessionServer server = new SessionServer();
+		readonly IPrincipal principal = Thread.CurrentPrincipal;
 
 		public SessionServerTests()
 		{
+			// The caller, as a secure channel authenticates it.
+			Thread.CurrentPrincipal = new GenericPrincipal(WindowsIdentity.GetCurrent(), null);
 			SessionServer.LoggedOff.Reset();
+		}
+
+		public void Dispose()
+		{
+			Thread.CurrentPrincipal = principal;
 		}
 
 		[Fact]
@@ -57,7 +66,7 @@ namespace Agilent.B1500.Session.Tests
 		public void RefusedLogonsLeaveTheServerFree()
 		{
 			Assert.Throws<UnauthorizedAccessException>(() => server.Logon("operator", "wrong"));
-			Assert.Throws<UnauthorizedAccessException>(() => server.Logon(new StaIdentity(new GenericIdentity(""))));
+			Assert.Throws<UnauthorizedAccessException>(() => server.Logon(new StaIdentity(new GenericIdentity("intruder"))));
 			server.Logoff(server.Logon("operator", "b1500"));
 		}
 

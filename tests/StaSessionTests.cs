@@ -29,33 +29,27 @@ namespace Agilent.B1500.Session.Tests
 		static readonly Recorder recorder = server.Start();
 
 		[Fact]
-		public void LogsOnBothWaysReachesTheServicesAndLogsOff()
+		public void LogsOnReachesTheServicesAndLogsOff()
 		{
-			foreach (string userName in new string[] { null, "operator" })
-			{
-				StaSession session = new StaSession();
-				if (userName == null)
-				{
-					session.Logon();
-				}
-				else
-				{
-					session.Logon(userName, "b1500");
-				}
-				Assert.True(session.IsConnected);
-				IServiceEntry entry = session.ServiceEntry;
-				Assert.NotNull(entry.LoggingServiceProvider);
-				Assert.NotNull(entry.ConfigurationServiceProvider);
-				Assert.NotNull(entry.TestBenchServiceProvider);
-				Assert.NotNull(entry.DialogboxServiceProvider);
-				string log = recorder.Log;
+			StaSession session = new StaSession();
+			// Mono's IPC channel authenticates no caller, so the identity that the client sends is refused.
+			Assert.Throws<UnauthorizedAccessException>(() => session.Logon());
+			Assert.False(session.IsConnected);
 
-				entry.WorkspaceServiceProvider.WorkspaceManagement.CloseCurrentWorkspace();
-				session.Logoff();
-				Assert.False(session.IsConnected);
-				Assert.True(server.WaitLoggedOff());
-				Assert.Equal(log + "CloseCurrentWorkspace;CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
-			}
+			session.Logon("operator", "b1500");
+			Assert.True(session.IsConnected);
+			IServiceEntry entry = session.ServiceEntry;
+			Assert.NotNull(entry.LoggingServiceProvider);
+			Assert.NotNull(entry.ConfigurationServiceProvider);
+			Assert.NotNull(entry.TestBenchServiceProvider);
+			Assert.NotNull(entry.DialogboxServiceProvider);
+			string log = recorder.Log;
+
+			entry.WorkspaceServiceProvider.WorkspaceManagement.CloseCurrentWorkspace();
+			session.Logoff();
+			Assert.False(session.IsConnected);
+			Assert.True(server.WaitLoggedOff());
+			Assert.Equal(log + "CloseCurrentWorkspace;CloseCurrentWorkspace;ReleaseMessagebox;", recorder.Log);
 		}
 
 		[Fact]

@@ -178,6 +178,7 @@ namespace Agilent.B1500.Session
 				//create the remoting channel
 				IDictionary properties = new Hashtable();
 				properties["portName"] = Guid.NewGuid().ToString();
+				properties["secure"] = true;
 				channel = new IpcChannel(properties, null, sinkProvider);
 
 				//register the remoting channel

@@ -82,6 +82,7 @@ namespace Agilent.B1500.Session
 
 				Hashtable props = new Hashtable();
 				props["portName"] = "EasyEXPERTSvcIPC";
+				props["secure"] = true;
 				ipcChannel = new IpcChannel(props, null, serverSink);
 				ChannelServices.RegisterChannel(ipcChannel, false);
 			}

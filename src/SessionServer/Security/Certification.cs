@@ -1,5 +1,7 @@
 using System;
 using System.DirectoryServices.AccountManagement;
+using System.Security.Principal;
+using System.Threading;
 
 namespace Agilent.B1500.Security
 {
@@ -34,15 +36,16 @@ namespace Agilent.B1500.Security
 		}
 
 		/// <summary>
-		/// Checks the identity or the account; throws <seealso cref="UnauthorizedAccessException"/> when refused.
+		/// Checks the identity against the caller that the channel authenticated, or the account; throws <seealso cref="UnauthorizedAccessException"/> when refused.
 		/// </summary>
 		public void Logon()
 		{
 			if (identity != null)
 			{
-				if (!identity.IsAuthenticated || String.IsNullOrEmpty(identity.Name))
+				IIdentity caller = Thread.CurrentPrincipal.Identity;
+				if (!caller.IsAuthenticated || identity.Name != caller.Name)
 				{
-					throw new UnauthorizedAccessException("The identity is not authenticated.");
+					throw new UnauthorizedAccessException("The identity is not the caller's, as the channel authenticated it.");
 				}
 			}
 			else
