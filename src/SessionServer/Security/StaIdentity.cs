@@ -10,7 +10,6 @@ namespace Agilent.B1500.Security
 	public class StaIdentity
 	{
 		readonly string name;
-		readonly bool isAuthenticated;
 
 		/// <summary>
 		/// The constructor of the StaIdentity class.
@@ -19,7 +18,6 @@ namespace Agilent.B1500.Security
 		public StaIdentity(IIdentity identity)
 		{
 			name = identity.Name;
-			isAuthenticated = identity.IsAuthenticated;
 		}
 
 		/// <summary>
@@ -28,14 +26,6 @@ namespace Agilent.B1500.Security
 		public string Name
 		{
 			get { return name; }
-		}
-
-		/// <summary>
-		/// Whether Windows authenticated the user.
-		/// </summary>
-		public bool IsAuthenticated
-		{
-			get { return isAuthenticated; }
 		}
 	}
 }
