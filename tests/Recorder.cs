@@ -1,6 +1,5 @@
 using System;
 
-using Agilent.B1500.Session;
 using Agilent.B1500.Logging.ServiceInterface;
 using Agilent.B1500.Workspace.ServiceInterface;
 using Agilent.B1500.Instrumentation.Configuration.ServiceInterface;

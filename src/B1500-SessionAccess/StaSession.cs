@@ -6,11 +6,6 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Serialization.Formatters;
-using Agilent.B1500.Logging.ServiceInterface;
-using Agilent.B1500.Workspace.ServiceInterface;
-using Agilent.B1500.Instrumentation.Configuration.ServiceInterface;
-using Agilent.B1500.Test.Bench.ServiceInterface;
-using Agilent.B1500.DialogboxInterface.ServiceInterface;
 using Agilent.B1500.Security;
 
 namespace Agilent.B1500.Session

@@ -1,9 +1,7 @@
 using System;
 
-using Agilent.B1500.Security;
 using Agilent.B1500.Logging.ServiceInterface;
 using Agilent.B1500.Workspace.ServiceInterface;
-using Agilent.B1500.Session.ServiceInterface;
 using Agilent.B1500.Instrumentation.Configuration.ServiceInterface;
 using Agilent.B1500.Test.Bench.ServiceInterface;
 using Agilent.B1500.DialogboxInterface.ServiceInterface;

@@ -6,12 +6,9 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Lifetime;
-using System.Security.AccessControl;
 using System.Runtime.Remoting.Services;
 using System.Runtime.Serialization.Formatters;
-using System.Runtime.Remoting.Channels.Tcp;
 
-using Agilent.B1500.Logging.ServiceInterface;
 using Agilent.B1500.Workspace.ServiceInterface;
 using Agilent.B1500.Session.ServiceInterface;
 using Agilent.B1500.DialogboxInterface.ServiceInterface;

@@ -1,7 +1,6 @@
 // Stand-in for System.DirectoryServices.AccountManagement, the Windows check of local accounts,
 // which Mono lacks: the machine's accounts are the "name password" lines of accounts.txt
 // beside the program.
-using System;
 using System.IO;
 using System.Linq;
 
