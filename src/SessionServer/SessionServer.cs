@@ -190,10 +190,10 @@ namespace Agilent.B1500.Session
 		}
 
 		/// <summary>
-		/// A member to retrieve an object implementing the <seealso cref="Agilent.B1500.Session.ServiceInterface.IServiceEntry"/> interface.
+		/// A member to retrieve an object implementing the <seealso cref="Agilent.B1500.Session.IServiceEntry"/> interface.
 		/// </summary>
 		/// <param name="cookie">The hash code identifying the distinct connection.</param>
-		/// <returns>An object implementing the <seealso cref="Agilent.B1500.Session.ServiceInterface.IServiceEntry"/> interface.</returns>
+		/// <returns>An object implementing the <seealso cref="Agilent.B1500.Session.IServiceEntry"/> interface.</returns>
 		public IServiceEntry GetServiceEntry(int cookie)
 		{
 			IServiceEntry service = null;
