@@ -66,7 +66,6 @@ namespace Agilent.B1500.Session
 		public static void ConfigureSession()
 		{
 			string configFilePath = getConfigurationFile();
-			IpcChannel ipcChannel = null;
 
 			if (File.Exists(configFilePath))
 			{
@@ -80,7 +79,7 @@ namespace Agilent.B1500.Session
 				Hashtable props = new Hashtable();
 				props["portName"] = "EasyEXPERTSvcIPC";
 				props["secure"] = true;
-				ipcChannel = new IpcChannel(props, null, serverSink);
+				IpcChannel ipcChannel = new IpcChannel(props, null, serverSink);
 				ChannelServices.RegisterChannel(ipcChannel, false);
 			}
 
@@ -91,7 +90,7 @@ namespace Agilent.B1500.Session
 
 		private static string getConfigurationFile()
 		{
-			string path = System.IO.Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory + Path.DirectorySeparatorChar);
+			string path = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory + Path.DirectorySeparatorChar);
 			return Path.Combine(path, configFile);
 		}
 
@@ -161,7 +160,7 @@ namespace Agilent.B1500.Session
 			}
 			else
 			{
-				throw new System.ArgumentNullException();
+				throw new ArgumentNullException();
 			}
 
 			return hashCode;
